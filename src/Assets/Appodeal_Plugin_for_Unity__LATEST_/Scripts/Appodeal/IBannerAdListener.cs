@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace AppodealAds.Unity.Common
+{
+    public interface IBannerAdListener
+    {
+        void onBannerLoaded(bool isPrecache);
+        void onBannerFailedToLoad();
+        void onBannerShown();
+        void onBannerClicked();
+    }
+}

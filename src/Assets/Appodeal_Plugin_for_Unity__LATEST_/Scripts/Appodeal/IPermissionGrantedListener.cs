@@ -1,0 +1,13 @@
+using UnityEngine;
+
+using UnityEngine.Events;
+
+namespace AppodealAds.Unity.Common
+{
+    public interface IPermissionGrantedListener
+    {
+        void writeExternalStorageResponse(int result);
+
+        void accessCoarseLocationResponse(int result);
+    }
+}
