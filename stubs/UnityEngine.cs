@@ -6,13 +6,13 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public class Object {
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			var source = (GameObject)original;
+			var source = original as GameObject;
 			var copy = new GameObject(source.name);
 			copy.transform.position = position;
 			foreach (var component in source.components) copy.Add(component.Clone());
-			return copy;
+			return copy as T;
 		}
 
 		public static void Destroy(Object obj) { Scene.Objects.Remove(obj as GameObject); }

@@ -225,7 +225,7 @@ public class Game : MonoBehaviour {
 		if (colorMode == 1) block = NightBlock;
 		if (colorMode == 2) block = ColorfulBlock;
 
-		GameObject instance = (GameObject)Instantiate(block, new Vector2(0, 1.15f), Quaternion.identity);
+		GameObject instance = Instantiate(block, new Vector2(0, 1.15f), Quaternion.identity);
 		instance.GetComponent<Rigidbody>().isKinematic = true;
 	}
 
@@ -242,7 +242,7 @@ public class Game : MonoBehaviour {
 		if (colorMode == 1) block = NightBlock;
 		if (colorMode == 2) block = ColorfulBlock;
 
-		MovingBlock = (GameObject)Instantiate(block, new Vector2(Mathf.Sin(Time.time * SwingSpeed) * SwingAmplitude, 4 + Pivot.position.y), Quaternion.identity);
+		MovingBlock = Instantiate(block, new Vector2(Mathf.Sin(Time.time * SwingSpeed) * SwingAmplitude, 4 + Pivot.position.y), Quaternion.identity);
 		MovingBlock.GetComponent<Rigidbody>().isKinematic = true;
 
 		EventDispatcher.Instance.Dispatch("newBlock", EventArgs.Empty);
