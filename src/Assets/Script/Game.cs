@@ -197,8 +197,8 @@ public class Game : MonoBehaviour {
 
 		if (LastBlock != null)
 		{
-			var score = Camera.main.WorldToViewportPoint(LastBlock.transform.position);
-			if (score.x > 1f || score.y > 1f || score.x < 0 || score.y < 0.0f || LastBlock.transform.position.y < 1)
+			var viewport = Camera.main.WorldToViewportPoint(LastBlock.transform.position);
+			if (viewport.x > 1f || viewport.y > 1f || viewport.x < 0 || viewport.y < 0.0f || LastBlock.transform.position.y < 1)
 			{
 				GameOver();
 			}
@@ -206,8 +206,8 @@ public class Game : MonoBehaviour {
 
 		if (PreLastBlock != null)
 		{
-			var score = Camera.main.WorldToViewportPoint(PreLastBlock.transform.position);
-			if (score.x > 1f || score.y > 1f || score.x < 0 || score.y < 0.0f || PreLastBlock.transform.position.y < 1)
+			var viewport = Camera.main.WorldToViewportPoint(PreLastBlock.transform.position);
+			if (viewport.x > 1f || viewport.y > 1f || viewport.x < 0 || viewport.y < 0.0f || PreLastBlock.transform.position.y < 1)
 			{
 				GameOver();
 			}
